@@ -1,0 +1,41 @@
+using System;
+using KMeter;
+using Xunit;
+
+namespace KMeter.Tests
+{
+    /// <summary>
+    /// ライセンスキーの確認と保存（ClassEncrypt）
+    /// </summary>
+    public class ClassEncryptTests
+    {
+        // SettingWindow と同じく、アセンブリ名を製品キーとする
+        private static readonly string publicKey = typeof(ClassEncrypt).Assembly.GetName().Name;
+
+        [Fact]
+        public void licenseCheckRefusesWrongKeys()
+        {
+            Assert.Equal("KMeter", publicKey);
+
+            // 他のパスワードで暗号化されたキー
+            string otherKey = ClassEncrypt.EncryptString("ABCD-EFGH-IJKL", "OtherProduct");
+            Assert.ThrowsAny<Exception>(() => ClassEncrypt.DecryptString(otherKey, publicKey));
+
+            // Base64でないキー
+            Assert.ThrowsAny<Exception>(() => ClassEncrypt.DecryptString("not a key!", publicKey));
+
+            // 空のキー（PasswordBox は null を返さない）
+            Assert.ThrowsAny<Exception>(() => ClassEncrypt.DecryptString("", publicKey));
+        }
+
+        [Fact]
+        public void storedKeyComesBackOnlyOnSameComputer()
+        {
+            string licenseKey = "ABCD-EFGH-IJKL";
+            string cipherKey = ClassEncrypt.EncryptString(licenseKey, "PC-ONE");
+
+            Assert.Equal(licenseKey, ClassEncrypt.DecryptString(cipherKey, "PC-ONE"));
+            Assert.ThrowsAny<Exception>(() => ClassEncrypt.DecryptString(cipherKey, "PC-TWO"));
+        }
+    }
+}
