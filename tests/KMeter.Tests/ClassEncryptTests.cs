@@ -36,6 +36,16 @@ namespace KMeter.Tests
 
             Assert.Equal(licenseKey, ClassEncrypt.DecryptString(cipherKey, "PC-ONE"));
             Assert.ThrowsAny<Exception>(() => ClassEncrypt.DecryptString(cipherKey, "PC-TWO"));
+
+            // 同じキーでも保存するたびに違う暗号文になる
+            string cipherKey2 = ClassEncrypt.EncryptString(licenseKey, "PC-ONE");
+            Assert.NotEqual(cipherKey, cipherKey2);
+            Assert.Equal(licenseKey, ClassEncrypt.DecryptString(cipherKey2, "PC-ONE"));
+
+            // 固定のソルトの旧形式で保存されたキーも読める
+            string oldCipherKey = "bGzj761wpKxHxjpZQYLmzp0+9x8emRtRNFGaLaFU6Esj0sS2sJHwP9jC+1g+3u82";
+            Assert.Equal(licenseKey, ClassEncrypt.DecryptString(oldCipherKey, "PC-ONE"));
+            Assert.ThrowsAny<Exception>(() => ClassEncrypt.DecryptString(oldCipherKey, "PC-TWO"));
         }
     }
 }
