@@ -342,28 +342,28 @@ namespace KMeter
                         setInfo.colorNeedle = System.Windows.Media.Color.FromRgb(iColor.R, iColor.G, iColor.B);
 
                         iColor = System.Drawing.ColorTranslator.FromHtml(child4.Attributes["shaft"].Value);
-                        setInfo.colorShaft = System.Windows.Media.Color.FromRgb((byte)iColor.R, (byte)iColor.G, (byte)iColor.B);
+                        setInfo.colorShaft = System.Windows.Media.Color.FromRgb(iColor.R, iColor.G, iColor.B);
 
                         iColor = System.Drawing.ColorTranslator.FromHtml(child4.Attributes["backIn"].Value);
-                        setInfo.colorBackgroundInside = System.Windows.Media.Color.FromRgb((byte)iColor.R, (byte)iColor.G, (byte)iColor.B);
+                        setInfo.colorBackgroundInside = System.Windows.Media.Color.FromRgb(iColor.R, iColor.G, iColor.B);
                         
                         iColor = System.Drawing.ColorTranslator.FromHtml(child4.Attributes["backOut"].Value);
-                        setInfo.colorBackgroundOutside = System.Windows.Media.Color.FromRgb((byte)iColor.R, (byte)iColor.G, (byte)iColor.B);
+                        setInfo.colorBackgroundOutside = System.Windows.Media.Color.FromRgb(iColor.R, iColor.G, iColor.B);
                         
                         iColor = System.Drawing.ColorTranslator.FromHtml(child4.Attributes["mode"].Value);
-                        setInfo.colorMode = System.Windows.Media.Color.FromRgb((byte)iColor.R, (byte)iColor.G, (byte)iColor.B);
+                        setInfo.colorMode = System.Windows.Media.Color.FromRgb(iColor.R, iColor.G, iColor.B);
     
                         iColor = System.Drawing.ColorTranslator.FromHtml(child4.Attributes["scaleWhite"].Value);
-                        setInfo.colorScaleWhite = System.Windows.Media.Color.FromRgb((byte)iColor.R, (byte)iColor.G, (byte)iColor.B);
+                        setInfo.colorScaleWhite = System.Windows.Media.Color.FromRgb(iColor.R, iColor.G, iColor.B);
                         
                         iColor = System.Drawing.ColorTranslator.FromHtml(child4.Attributes["scaleRed"].Value);
-                        setInfo.colorScaleRed = System.Windows.Media.Color.FromRgb((byte)iColor.R, (byte)iColor.G, (byte)iColor.B);
+                        setInfo.colorScaleRed = System.Windows.Media.Color.FromRgb(iColor.R, iColor.G, iColor.B);
                         
                         iColor = System.Drawing.ColorTranslator.FromHtml(child4.Attributes["scaleValue"].Value);
-                        setInfo.colorScaleValue = System.Windows.Media.Color.FromRgb((byte)iColor.R, (byte)iColor.G, (byte)iColor.B);
+                        setInfo.colorScaleValue = System.Windows.Media.Color.FromRgb(iColor.R, iColor.G, iColor.B);
 
                         iColor = System.Drawing.ColorTranslator.FromHtml(child4.Attributes["border"].Value);
-                        setInfo.colorBorder = System.Windows.Media.Color.FromRgb((byte)iColor.R, (byte)iColor.G, (byte)iColor.B);
+                        setInfo.colorBorder = System.Windows.Media.Color.FromRgb(iColor.R, iColor.G, iColor.B);
                     }
                     catch (System.Exception)
                     {
