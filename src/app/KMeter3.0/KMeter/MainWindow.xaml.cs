@@ -316,9 +316,8 @@ namespace KMeter
                     // option - mode
                     XmlNode child3 = optionElement.GetElementsByTagName("mode")[0];
                     String	strOrder = child3.Attributes["order"].Value;
-                    String[] token = new string[6];
-                    token = strOrder.Split(',');
-                    for (int cnt=0; cnt<6; cnt++)
+                    String[] token = strOrder.Split(',');
+                    for (int cnt=0; cnt<maxMeters; cnt++)
                     {
                         if (token.Length >= cnt+1)
                         {
